@@ -1,0 +1,25 @@
+using OpenTK;
+
+namespace solleRen.TowerRescue
+{
+    /// <summary>
+    /// Stage with no content yet; it only keeps the base music update.
+    /// </summary>
+    class TowerRescueClient : Client
+    {
+        public TowerRescueClient(GameWindow window) : base(window)
+        {
+
+        }
+
+        public override void Update()
+        {
+            base.Update();
+        }
+
+        public override void Draw()
+        {
+            base.Draw();
+        }
+    }
+}
