@@ -11,23 +11,10 @@ namespace solleRen
     public enum ClientType { TopDown, SideScroll, Doom, Shooter, TowerRescue };
 
     /// <summary>
-    /// One game stage; the base Update must be called so music keeps advancing.
+    /// One game stage, of a kind in ClientType; Game.ChangeClient builds it.
     /// </summary>
-    abstract class Client
+    abstract partial class Client
     {
-        public GameWindow window;
-
-        public Client(GameWindow window)
-        {
-            this.window = window;
-        }
-
-        public virtual void Update()
-        {
-            MusicHandler.Update();
-        }
-        public virtual void Draw() { }
-
         public virtual void ResizeWindow(EventArgs e) { }
     }
 }

@@ -3,7 +3,7 @@ using OpenTK.Input;
 
 namespace solleRen
 {
-    class Client
+    partial class Client
     {
         protected GameWindow window;
 

@@ -17,7 +17,12 @@ namespace solleRen
 
             game = new Game(window);
             
-            window.Run(1.0 / 30.0, 1.0 / 60.0);
+            window.Run(30.0, 60.0);
+
+            AudioHandler.Dispose();
+            // Ends OpenTK's input thread, which the mouse calls start and which would otherwise
+            // keep the process alive.
+            Toolkit.Init().Dispose();
         }
     }
 }

@@ -40,8 +40,7 @@ namespace solleRen.Doom
             enemies.Add(new Enemy1(new Vector2(20, 20)));
 
             // Wall endpoints closer than 10 units are pulled to a shared midpoint so neighbouring
-            // walls meet without gaps. Each pair is visited in both orders, and i's point is
-            // updated before it is used for j.
+            // walls meet without gaps.
             for (int i = 0; i < this.level.walls.Count; i++)
             {
                 for (int j = 0; j < this.level.walls.Count; j++)
@@ -52,26 +51,26 @@ namespace solleRen.Doom
                     if ((this.level.walls[i].p1 - this.level.walls[j].p1).Length < 10)
                     {
                         this.level.walls[i].p1 = (this.level.walls[i].p1 + this.level.walls[j].p1) / 2;
-                        this.level.walls[j].p1 = (this.level.walls[i].p1 + this.level.walls[j].p1) / 2;
+                        this.level.walls[j].p1 = this.level.walls[i].p1;
                         Console.WriteLine("Merged");
                     }
                     if ((this.level.walls[i].p2 - this.level.walls[j].p1).Length < 10)
                     {
                         this.level.walls[i].p2 = (this.level.walls[i].p2 + this.level.walls[j].p1) / 2;
-                        this.level.walls[j].p1 = (this.level.walls[i].p2 + this.level.walls[j].p1) / 2;
+                        this.level.walls[j].p1 = this.level.walls[i].p2;
                         Console.WriteLine("Merged");
                     }
 
                     if ((this.level.walls[i].p1 - this.level.walls[j].p2).Length < 10)
                     {
                         this.level.walls[i].p1 = (this.level.walls[i].p1 + this.level.walls[j].p2) / 2;
-                        this.level.walls[j].p2 = (this.level.walls[i].p1 + this.level.walls[j].p2) / 2;
+                        this.level.walls[j].p2 = this.level.walls[i].p1;
                         Console.WriteLine("Merged");
                     }
                     if ((this.level.walls[i].p2 - this.level.walls[j].p2).Length < 10)
                     {
                         this.level.walls[i].p2 = (this.level.walls[i].p2 + this.level.walls[j].p2) / 2;
-                        this.level.walls[j].p2 = (this.level.walls[i].p2 + this.level.walls[j].p2) / 2;
+                        this.level.walls[j].p2 = this.level.walls[i].p2;
                         Console.WriteLine("Merged");
                     }
                 }

@@ -3,23 +3,11 @@ using System.Drawing.Imaging;
 
 namespace solleRen.TopDown
 {
-    /// <summary>
-    /// Base enemy; does nothing on Update or Draw. Subclasses must set radius and health, which
-    /// start at zero.
-    /// </summary>
-    class Menemy
+    partial class Menemy
     {
-        public TopDownClient client;
-
-        public Vector2 position;
-        public Vector2 velocity;
-        public float radius;
-        public float health;
-
-        public bool alive;
-
-        public Circle ColCircle { get { return new Circle(position, radius); } }
-
+        /// <summary>
+        /// Leaves radius, health and texture unset; a subclass using it must set them.
+        /// </summary>
         public Menemy(TopDownClient client, Vector2 startPos)
         {
             this.client = client;
@@ -28,10 +16,6 @@ namespace solleRen.TopDown
             velocity = Vector2.Zero;
 
             alive = true;
-        }
-
-        public virtual void Update(Vector2 playerPos, Level level)
-        {
         }
 
         public virtual void Hurt(float amount)
@@ -49,10 +33,6 @@ namespace solleRen.TopDown
         public virtual void Die()
         {
             alive = false;
-        }
-
-        public virtual void Draw(Vector2 playerPos)
-        {
         }
     }
 }

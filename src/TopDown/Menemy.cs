@@ -9,7 +9,7 @@ namespace solleRen.TopDown
     /// <summary>
     /// Base enemy: a circle that wakes on line of sight and slides along walls.
     /// </summary>
-    class Menemy
+    partial class Menemy
     {
         /// <summary>
         /// Gap kept between the circle and a wall after a hit, so the next sweep does not start
@@ -69,13 +69,6 @@ namespace solleRen.TopDown
             }
 
             MoveWithVelocity(level.walls);
-        }
-
-        public void Hurt(float amount)
-        {
-            health -= amount;
-            if (health <= 0)
-                alive = false;
         }
 
         public virtual void Draw(Vector2 playerPos)

@@ -3,7 +3,7 @@ using OpenTK;
 namespace solleRen.TowerRescue
 {
     /// <summary>
-    /// Stage with no content yet; it only keeps the base music update.
+    /// Stage with no content yet; it only keeps the base update.
     /// </summary>
     class TowerRescueClient : Client
     {
