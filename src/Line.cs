@@ -9,7 +9,7 @@ namespace solleRen
     {
         public Vector2 p1;
         public Vector2 p2;
-        public bool infinite;
+        bool infinite;
 
         public Line(Vector2 p1, Vector2 p2, bool infinite = false)
         {

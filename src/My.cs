@@ -27,13 +27,19 @@ namespace solleRen
         static HashSet<Key> releasedKeys = new HashSet<Key>();
         static HashSet<MouseButton> releasedButtons = new HashSet<MouseButton>();
 
+        /// <summary>
+        /// The mouse in window pixels, as the window last saw it move or press.
+        /// </summary>
+        public static Point mousePosition;
+
         public static void Initialize(GameWindow window)
         {
             My.window = window;
             window.KeyDown += (sender, e) => { keys.Add(e.Key); releasedKeys.Remove(e.Key); };
             window.KeyUp += (sender, e) => releasedKeys.Add(e.Key);
-            window.MouseDown += (sender, e) => { buttons.Add(e.Button); releasedButtons.Remove(e.Button); };
+            window.MouseDown += (sender, e) => { buttons.Add(e.Button); releasedButtons.Remove(e.Button); mousePosition = e.Position; };
             window.MouseUp += (sender, e) => releasedButtons.Add(e.Button);
+            window.MouseMove += (sender, e) => mousePosition = e.Position;
         }
 
         public static bool KeyDown(Key key)

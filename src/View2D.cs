@@ -1,7 +1,6 @@
 using System.Drawing;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
-using OpenTK.Input;
 
 namespace solleRen
 {
@@ -50,12 +49,7 @@ namespace solleRen
 
         public Vector2 MousePos
         {
-            get
-            {
-                MouseState mouse = Mouse.GetCursorState();
-                Point point = window.PointToClient(new Point(mouse.X, mouse.Y));
-                return ToWorld(point.X, point.Y);
-            }
+            get { return ToWorld(My.mousePosition.X, My.mousePosition.Y); }
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Reflection;
 using OpenTK;
 using OpenTK.Graphics;
-using OpenTK.Input;
 using Xunit;
 
 // Every test drives the one window and GL context: no parallel collections.
@@ -65,13 +64,12 @@ namespace solleRen.Tests
         }
 
         /// <summary>
-        /// Puts the cursor over a point of the top-down world.
+        /// Puts the mouse over a point of the top-down world.
         /// </summary>
         public static void PointAt(View2D view, Vector2 world)
         {
             RectangleF port = view.ViewPort;
-            Point screen = window.PointToScreen(new Point((int)Math.Round(world.X - port.X), (int)Math.Round(world.Y - port.Y)));
-            Mouse.SetPosition(screen.X, screen.Y);
+            My.mousePosition = new Point((int)Math.Round(world.X - port.X), (int)Math.Round(world.Y - port.Y));
         }
 
         public static void AssertNear(Vector2 expected, Vector2 actual)
