@@ -27,9 +27,9 @@ namespace solleRen
 
         /// <summary>
         /// Sweeps the circle along velocity and is true when it touches the segment within this
-        /// step while moving towards it. distance is the fraction of velocity travelled up to the
-        /// touch, along is where the touch falls from p1 (0) to p2 (1), and point is the segment's
-        /// point touched.
+        /// step, or overlaps it already (distance 0). distance is the fraction of velocity
+        /// travelled up to the touch, along is where the touch falls from p1 (0) to p2 (1), and
+        /// point is the segment's point touched.
         /// </summary>
         public static bool CircleVLineContinuous(Circle circle, Line line, Vector2 velocity, out float distance, out float along, out Vector2 point)
         {
@@ -40,13 +40,9 @@ namespace solleRen
             Vector2 closest = ClosestPoint(line, circle.position);
             if ((circle.position - closest).Length <= circle.radius)
             {
-                // Already touching: only motion towards the segment is stopped, so a circle
-                // sliding along it, give or take rounding, moves on.
-                if (Vector2.Dot(velocity, Vector2.Normalize(circle.position - closest)) < -0.001f)
-                {
-                    distance = 0;
-                    point = closest;
-                }
+                // Already overlapping: a hit at once, whatever the direction.
+                distance = 0;
+                point = closest;
             }
             else
             {

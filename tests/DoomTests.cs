@@ -129,6 +129,26 @@ namespace solleRen.Tests
         }
 
         [Fact]
+        public void ABulletThrownAtTheWallThePlayerStandsAgainstDiesOnIt()
+        {
+            Start();
+            // Walks east into the east wall until it stops the player.
+            My.keys.Add(Key.W);
+            Stage.window.Tick(100);
+            float against = player.position.X;
+            Stage.window.Tick();
+            Assert.Equal(against, player.position.X, 3);
+
+            // Fresh hit sounds, loaded by this throw, play only if this bullet hits.
+            Bullet.sHits = null;
+            My.buttons.Add(MouseButton.Left);
+            Stage.window.Tick(2);
+
+            Assert.Empty(client.bullets);
+            Assert.Contains(Bullet.sHits, s => s.State == ALSourceState.Playing);
+        }
+
+        [Fact]
         public void EAddsOneEnemyAtThePlayerAndEnemiesWalkToThePlayer()
         {
             Start(true);

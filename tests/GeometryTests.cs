@@ -31,18 +31,18 @@ namespace solleRen.Tests
         }
 
         [Fact]
-        public void ATouchingCircleIsStoppedOnlyWhenMovingIn()
+        public void AnOverlappingCircleIsStoppedAtOnceWhateverItsDirection()
         {
             float distance, along;
             Vector2 point;
             Circle touching = new Circle(new Vector2(10, -5), 10);
 
-            Assert.True(Calc.CircleVLineContinuous(touching, wall, new Vector2(0, 2), out distance, out along, out point));
-            Assert.Equal(0, distance);
-            Stage.AssertNear(new Vector2(10, 0), point);
-
-            Assert.False(Calc.CircleVLineContinuous(touching, wall, new Vector2(0, -2), out distance, out along, out point));
-            Assert.False(Calc.CircleVLineContinuous(touching, wall, new Vector2(2, 0), out distance, out along, out point));
+            foreach (Vector2 velocity in new[] { new Vector2(0, 2), new Vector2(0, -2), new Vector2(2, 0) })
+            {
+                Assert.True(Calc.CircleVLineContinuous(touching, wall, velocity, out distance, out along, out point));
+                Assert.Equal(0, distance);
+                Stage.AssertNear(new Vector2(10, 0), point);
+            }
         }
 
         [Fact]
