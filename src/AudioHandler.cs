@@ -65,12 +65,12 @@ namespace solleRen
         /// </summary>
         public static void Dispose()
         {
-            context.Dispose();
             for(int i=0;i<loadedSEs.Count;i++)
             {
-                AL.DeleteBuffer(loadedSEs.ElementAt(i).Value.BufferId);
                 AL.DeleteSource(loadedSEs.ElementAt(i).Value.SourceId);
+                AL.DeleteBuffer(loadedSEs.ElementAt(i).Value.BufferId);
             }
+            context.Dispose();
 
         }
     }

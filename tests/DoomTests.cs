@@ -96,6 +96,13 @@ namespace solleRen.Tests
             My.keys.Add(Key.Tab);
             Stage.window.Tick(10);
             Assert.True(player.position.X > 205);
+
+            // Into the north-west corner: the short slide along the north wall stops at the west one.
+            My.keys.Remove(Key.Tab);
+            player.position = new Vector2(2.5f, 2.5f);
+            player.rotation = MathHelper.DegreesToRadians(255);
+            Stage.window.Tick();
+            Assert.DoesNotContain(client.level.walls, w => Calc.CircleVLine(player.ColCircle, w.Line, out _, out _));
         }
 
         [Fact]
@@ -160,6 +167,13 @@ namespace solleRen.Tests
             Assert.Equal(2, client.enemies.Count);
             Assert.Equal(player.position, client.enemies[1].position);
             Assert.Equal(distance - 0.5f, (first.position - player.position).Length, 3);
+
+            // A second enemy on the same spot is pushed apart from the first.
+            My.keys.Clear();
+            Stage.window.Tick();
+            My.keys.Add(Key.E);
+            Stage.window.Tick();
+            Assert.Equal(10, (client.enemies[2].position - client.enemies[1].position).Length, 3);
         }
 
         [Fact]
@@ -202,9 +216,14 @@ namespace solleRen.Tests
         public void SaveWritesWhatTheLevelReadsBack()
         {
             Start();
+            client.level.walls[4].p1 = new Vector2(100.5f, 100.25f);
             string file = Path.GetTempFileName();
-            client.level.Save(file);
-            Level read = new Level(file);
+            Level read = null;
+            Stage.WithCommaDecimals(() =>
+            {
+                client.level.Save(file);
+                read = new Level(file);
+            });
             File.Delete(file);
 
             Assert.Equal(client.level.walls.Select(w => w.p1), read.walls.Select(w => w.p1));

@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Reflection;
+using System.Threading;
 using OpenTK;
 using OpenTK.Graphics;
 using Xunit;
@@ -70,6 +72,23 @@ namespace solleRen.Tests
         {
             RectangleF port = view.ViewPort;
             My.mousePosition = new Point((int)Math.Round(world.X - port.X), (int)Math.Round(world.Y - port.Y));
+        }
+
+        /// <summary>
+        /// Runs the action under a culture whose decimal separator is a comma.
+        /// </summary>
+        public static void WithCommaDecimals(Action action)
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         public static void AssertNear(Vector2 expected, Vector2 actual)

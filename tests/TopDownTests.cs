@@ -179,6 +179,12 @@ namespace solleRen.Tests
             behindWall.position = new Vector2(300, 1080);
             Stage.window.Tick();
             Assert.True(behindWall.activated);
+
+            // Half a unit a step toward the wall, 0.4 from touching it: it stops short of it.
+            behindWall.position = new Vector2(300, 1057 + behindWall.radius + 0.4f);
+            behindWall.velocity = new Vector2(0, -0.5f);
+            behindWall.MoveWithVelocity(client.level.walls);
+            Assert.True(behindWall.position.Y > 1057 + behindWall.radius);
         }
 
         [Fact]
@@ -251,8 +257,12 @@ namespace solleRen.Tests
             Start(true);
             client.enemies[0].position = new Vector2(555.5f, 666);
             string file = Path.GetTempFileName();
-            client.level.Save(client, file);
-            Level read = new Level(file, "Sprites/Backgrounds/level.png");
+            Level read = null;
+            Stage.WithCommaDecimals(() =>
+            {
+                client.level.Save(client, file);
+                read = new Level(file, "Sprites/Backgrounds/level.png");
+            });
             File.Delete(file);
 
             Assert.Equal(client.level.walls.Select(w => w.p1), read.walls.Select(w => w.p1));

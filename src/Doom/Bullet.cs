@@ -56,6 +56,7 @@ namespace solleRen.Doom
                 {
                     alive = false;
                     AudioHandler.PlaySoundEffect(sHits[My.rand.Next(1, sHits.Length)], 0.5f);
+                    break;
                 }
             }
         }

@@ -102,7 +102,7 @@ namespace solleRen.Doom
                             {
                                 Vector2 disp = enemies[j].position - enemies[i].position;
                                 float l = disp.Length;
-                                disp /= l;
+                                disp = l > 0 ? disp / l : Vector2.UnitX;
                                 l = (enemies[i].radius + enemies[j].radius) - l;
                                 l = Math.Abs(l);
                                 enemies[i].position -= disp * l / 2;

@@ -147,9 +147,9 @@ namespace solleRen.Doom
         private bool FindCollisionDistance(List<Wall> walls, out Vector2 newPos, out Vector2 newVelocity, out Vector2 colNormal)
         {
             bool colDetected = false;
-            // Only hits nearer than the full velocity length are accepted, so a wall beyond this
-            // step's reach is ignored.
-            float closestCollisionDepth = velocity.Length;
+            // Distances are fractions of velocity, so only hits within the whole step (1) are
+            // accepted and a wall beyond this step's reach is ignored.
+            float closestCollisionDepth = 1;
             Vector2 normal = Vector2.Zero;
 
             for (int i = 0; i < walls.Count; i++)

@@ -3,6 +3,7 @@ using OpenTK.Graphics.OpenGL;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 
 namespace solleRen.Doom
 {
@@ -25,11 +26,11 @@ namespace solleRen.Doom
                 {
                     line = r.ReadLine();
                     int commaIndex = line.IndexOf(',');
-                    // float.Parse uses the current culture, as ToString does in Save, so a saved
-                    // file reads back only under a matching decimal separator.
-                    float x = float.Parse(line.Substring(0, commaIndex));
+                    // Numbers use the invariant culture, as in Save, so the comma only separates x
+                    // and y whatever the system's decimal separator.
+                    float x = float.Parse(line.Substring(0, commaIndex), CultureInfo.InvariantCulture);
                     commaIndex++;
-                    float y = float.Parse(line.Substring(commaIndex));
+                    float y = float.Parse(line.Substring(commaIndex), CultureInfo.InvariantCulture);
 
                     if (hasValue)
                     {
@@ -56,8 +57,8 @@ namespace solleRen.Doom
             {
                 for (int i = 0; i < this.walls.Count; i++)
                 {
-                    w.WriteLine(this.walls[i].p1.X.ToString() + "," + this.walls[i].p1.Y.ToString());
-                    w.WriteLine(this.walls[i].p2.X.ToString() + "," + this.walls[i].p2.Y.ToString());
+                    w.WriteLine(this.walls[i].p1.X.ToString(CultureInfo.InvariantCulture) + "," + this.walls[i].p1.Y.ToString(CultureInfo.InvariantCulture));
+                    w.WriteLine(this.walls[i].p2.X.ToString(CultureInfo.InvariantCulture) + "," + this.walls[i].p2.Y.ToString(CultureInfo.InvariantCulture));
                 }
             }
         }

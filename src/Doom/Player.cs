@@ -264,7 +264,7 @@ namespace solleRen.Doom
         private bool FindCollisionDistance(List<Wall> walls, out Vector2 newPos, out Vector2 newVelocity, out Vector2 colNormal)
         {
             bool didCollide = false;
-            float distance = velocity.Length;
+            float distance = 1;
             Vector2 closestLoc = Vector2.Zero;
 
             for (int i = 0; i < walls.Count; i++)

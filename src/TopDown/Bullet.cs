@@ -42,8 +42,9 @@ namespace solleRen.TopDown
                 Vector2 inter;
                 if (Calc.CircleVLineContinuous(new Circle(position, 3), level.walls[i].Line, velocity, out d, out intersectionDist, out inter))
                 {
-                    // Several walls in the same update can each call Destroy.
+                    // The first wall hit ends the bullet, so Destroy runs once.
                     Destroy();
+                    break;
                 }
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 
 using OpenTK;
 
@@ -45,11 +46,11 @@ namespace solleRen.TopDown
                             line = line.Substring(1);
                         }
                         int index = line.IndexOf(',');
-                        // float.Parse and the ToString calls in Save both use the current culture,
-                        // so files follow its number format.
-                        float a = float.Parse(line.Substring(0, index));
+                        // float.Parse and the ToString calls in Save both use the invariant culture,
+                        // so the comma only separates the two numbers.
+                        float a = float.Parse(line.Substring(0, index), CultureInfo.InvariantCulture);
                         index++;
-                        float b = float.Parse(line.Substring(index));
+                        float b = float.Parse(line.Substring(index), CultureInfo.InvariantCulture);
 
                         if (isEnemy)
                         {
@@ -84,13 +85,13 @@ namespace solleRen.TopDown
             {
                 for (int i = 0; i < walls.Count; ++i)
                 {
-                    writer.WriteLine(walls[i].p1.X.ToString() + "," + walls[i].p1.Y.ToString());
-                    writer.WriteLine(walls[i].p2.X.ToString() + "," + walls[i].p2.Y.ToString());
+                    writer.WriteLine(walls[i].p1.X.ToString(CultureInfo.InvariantCulture) + "," + walls[i].p1.Y.ToString(CultureInfo.InvariantCulture));
+                    writer.WriteLine(walls[i].p2.X.ToString(CultureInfo.InvariantCulture) + "," + walls[i].p2.Y.ToString(CultureInfo.InvariantCulture));
                 }
 
                 for (int i = 0; i < client.enemies.Count; ++i)
                 {
-                    writer.WriteLine("E" + client.enemies[i].position.X.ToString() + "," + client.enemies[i].position.Y.ToString());
+                    writer.WriteLine("E" + client.enemies[i].position.X.ToString(CultureInfo.InvariantCulture) + "," + client.enemies[i].position.Y.ToString(CultureInfo.InvariantCulture));
                 }
             }
         }

@@ -152,7 +152,7 @@ namespace solleRen.TopDown
         private bool FindCollisionDistance(List<Wall> walls, out Vector2 newPos, out Vector2 newVelocity, out Vector2 colNormal)
         {
             bool collision = false;
-            float minDist = velocity.Length;
+            float minDist = 1;
             Vector2 intersection = Vector2.Zero;
             for (int i = 0; i < walls.Count; ++i)
             {

@@ -225,9 +225,9 @@ namespace solleRen.TopDown
         bool FindCollisionDistance(List<Wall> walls, out Vector2 newPos, out Vector2 newVelocity, out Vector2 colNormal)
         {
             bool colFound = false;
-            // Any hit farther than the step length is ignored, since it cannot be reached this
-            // frame.
-            float smallestCollision = velocity.Length;
+            // Distances are fractions of velocity: any hit beyond the whole step (1) is ignored,
+            // since it cannot be reached this frame.
+            float smallestCollision = 1;
             Vector2 tempColNormal = Vector2.Zero;
 
             for (int i = 0; i < walls.Count; i++)

@@ -84,9 +84,8 @@ namespace solleRen.TopDown
                         {
                             Vector2 dif = enemies[j].position - enemies[i].position;
                             float length = dif.Length;
-                            // Two enemies at the exact same position give length 0 and a NaN
-                            // direction here.
-                            dif /= length;
+                            // Two enemies at the exact same position are pushed apart along x.
+                            dif = length > 0 ? dif / length : Vector2.UnitX;
                             // Radii 10 and 10 at distance 15 give an overlap of 5, so each moves
                             // 2.5.
                             length = -(length - enemies[i].radius - enemies[j].radius);
