@@ -74,7 +74,7 @@ namespace solleRen.Doom
 
             // Texture width cancels out, so the half-width is always 2.5 and the sprite is 5 units
             // wide.
-            difference *= (5.0f / (float)texture.Width) * (float)(texture.Width) / 2.0f;
+            difference *= (5.0f / texture.Width) * texture.Width / 2.0f;
 
             Vector2 m = this.position + difference;
             GL.TexCoord2(0, 0);

@@ -45,7 +45,7 @@ namespace solleRen.Doom
 
             // Texture width cancels out, so the half-width is always 7.5: a 15-wide sprite
             // standing 15 tall from the floor.
-            difference *= (15f/texture.Width) * (float)(texture.Width) / 2;
+            difference *= (15f/texture.Width) * texture.Width / 2;
 
             Vector2 m = this.position + difference;
             GL.TexCoord2(0, 0); 

@@ -115,7 +115,7 @@ namespace solleRen.Doom
                 // times.
                 GL.TexCoord2(length / 50, 0);
                 GL.Vertex3(this.walls[i].p2.X, 20, this.walls[i].p2.Y);
-                GL.TexCoord2((float)length / 50, 1);
+                GL.TexCoord2(length / 50, 1);
                 GL.Vertex3(this.walls[i].p2.X, 0, this.walls[i].p2.Y);
                 GL.TexCoord2(0, 1);
                 GL.Vertex3(this.walls[i].p1.X, 0, this.walls[i].p1.Y);
