@@ -50,9 +50,7 @@ namespace solleRen.Doom
 
             for (int i = 0; i < level.walls.Count; i++)
             {
-                float distance, nearPartIn;
-                Vector2 point;
-                if (Calc.CircleVLineContinuous(new Circle(this.position, 3), level.walls[i].Line, this.velocity, out distance, out nearPartIn, out point))
+                if (Calc.CircleVLineContinuous(new Circle(this.position, 3), level.walls[i].Line, this.velocity, out _, out _, out _))
                 {
                     alive = false;
                     AudioHandler.PlaySoundEffect(sHits[My.rand.Next(1, sHits.Length)], 0.5f);

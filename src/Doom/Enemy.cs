@@ -42,8 +42,7 @@ namespace solleRen.Doom
             Line lineToPlayer = new Line(position, playerPos, false);
             for (int i = 0; i < level.walls.Count; i++)
             {
-                Vector2 intersection;
-                if (lineToPlayer.Intersects(level.walls[i].Line, out intersection))
+                if (lineToPlayer.Intersects(level.walls[i].Line, out _))
                 {
                     canSee = false;
                     break;
@@ -75,9 +74,7 @@ namespace solleRen.Doom
             for (int i = 0; i < walls.Count; i++)
             {
                 Line line = new Line(walls[i].p1, walls[i].p2, false);
-                Vector2 intersect;
-                Vector2? perpPoint;
-                if (Calc.CircleVLine(this.ColCircle, line, out intersect, out perpPoint))
+                if (Calc.CircleVLine(this.ColCircle, line, out _, out _))
                 {
                     SolveCollisionWithLine(line);
                 }
@@ -155,9 +152,9 @@ namespace solleRen.Doom
             for (int i = 0; i < walls.Count; i++)
             {
                 Line line = walls[i].Line;
-                float distance, nearPartIn;
+                float distance;
                 Vector2 n;
-                if (Calc.CircleVLineContinuous(this.ColCircle, line, this.velocity, out distance, out nearPartIn, out n))
+                if (Calc.CircleVLineContinuous(this.ColCircle, line, this.velocity, out distance, out _, out n))
                 {
                     if (distance < closestCollisionDepth)
                     {

@@ -189,9 +189,7 @@ namespace solleRen.Doom
             for (int i = 0; i < walls.Count; i++)
             {
                 Line l = new Line(walls[i].p1, walls[i].p2);
-                Vector2 perp;
-                Vector2? col;
-                if (Calc.CircleVLine(ColCircle, l, out perp, out col))
+                if (Calc.CircleVLine(ColCircle, l, out _, out _))
                 {
                     SolveCollisionWithLine(l);
                 }
@@ -270,10 +268,9 @@ namespace solleRen.Doom
             for (int i = 0; i < walls.Count; i++)
             {
                 Line l = walls[i].Line;
-                float collidePercentage;
                 float travelAmount;
                 Vector2 loc;
-                if (Calc.CircleVLineContinuous(ColCircle, l, velocity, out travelAmount, out collidePercentage, out loc))
+                if (Calc.CircleVLineContinuous(ColCircle, l, velocity, out travelAmount, out _, out loc))
                 {
                     // Keeps only the nearest hit, starting from the full step length.
                     if(travelAmount<distance)

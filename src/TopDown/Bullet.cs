@@ -36,11 +36,7 @@ namespace solleRen.TopDown
             position += velocity;
             for (int i = 0; i < level.walls.Count; ++i)
             {
-                float d;
-                float intersectionDist;
-
-                Vector2 inter;
-                if (Calc.CircleVLineContinuous(new Circle(position, 3), level.walls[i].Line, velocity, out d, out intersectionDist, out inter))
+                if (Calc.CircleVLineContinuous(new Circle(position, 3), level.walls[i].Line, velocity, out _, out _, out _))
                 {
                     // The first wall hit ends the bullet, so Destroy runs once.
                     Destroy();

@@ -55,7 +55,6 @@ namespace solleRen.TopDown
                 Line los = new Line(position, playerPos, false);
                 for (int i = 0; i < level.walls.Count; ++i)
                 {
-                    Vector2 _;
                     if (los.Intersects(level.walls[i].Line, out _))
                     {
                         canSee = false;
@@ -85,9 +84,7 @@ namespace solleRen.TopDown
             {
                 Line l = new Line(walls[i].p1, walls[i].p2, false);
 
-                Vector2 _;
-                Vector2? _2;
-                if (Calc.CircleVLine(ColCircle, l, out _, out _2))
+                if (Calc.CircleVLine(ColCircle, l, out _, out _))
                 {
                     SolveCollisionWithLine(l);
                 }
@@ -158,9 +155,8 @@ namespace solleRen.TopDown
             {
                 Line l = walls[i].Line;
                 float d;
-                float intersectionDist;
                 Vector2 inter;
-                if (Calc.CircleVLineContinuous(ColCircle, l, velocity, out d, out intersectionDist, out inter))
+                if (Calc.CircleVLineContinuous(ColCircle, l, velocity, out d, out _, out inter))
                 {
                     if (d < minDist)
                     {

@@ -96,12 +96,10 @@ namespace solleRen.TopDown
             }
 
             // Transport
-            Vector2 _;
-            Vector2? __;
             // Touching the fixed doorway segment from (43,1057) to (123,1057) switches to the Doom
             // stage before movement runs.
             if (Calc.CircleVLine(ColCircle,
-                new Line(new Vector2(43, 1057), new Vector2(123, 1057)), out _, out __))
+                new Line(new Vector2(43, 1057), new Vector2(123, 1057)), out _, out _))
             {
                 Program.game.ChangeClient(ClientType.Doom);
             }
@@ -129,9 +127,7 @@ namespace solleRen.TopDown
             for (int i = 0; i < walls.Count; i++)
             {
                 Line line = new Line(walls[i].p1, walls[i].p2);
-                Vector2 _;
-                Vector2? __;
-                if(Calc.CircleVLine(ColCircle, line, out _, out __))
+                if(Calc.CircleVLine(ColCircle, line, out _, out _))
                 {
                     SolveCollisionWithLine(line);
                 }
@@ -234,10 +230,9 @@ namespace solleRen.TopDown
             {
                 Line line = walls[i].Line;
                 float dist;
-                float normalComp;
                 Vector2 normal;
 
-                if (Calc.CircleVLineContinuous(ColCircle, line, velocity, out dist, out normalComp, out normal))
+                if (Calc.CircleVLineContinuous(ColCircle, line, velocity, out dist, out _, out normal))
                 {
                     if (dist < smallestCollision)
                     {
