@@ -128,9 +128,9 @@ namespace solleRen.Doom
 
             // The kept velocity is the original velocity projected onto the final slide direction.
             // A zero vector normalizes to NaN, so it is replaced with zero.
-            Vector2 force = Vector2.Normalize(velocity);
-            if (float.IsNaN(force.X)) force = Vector2.Zero;
-            this.velocity = Vector2.Dot(origVelocity, force) * force;
+            Vector2 direction = Vector2.Normalize(velocity);
+            if (float.IsNaN(direction.X)) direction = Vector2.Zero;
+            this.velocity = Vector2.Dot(origVelocity, direction) * direction;
 
             if (velocity.Length < 0.1f)
             {
@@ -146,20 +146,20 @@ namespace solleRen.Doom
             bool colDetected = false;
             // Distances are fractions of velocity, so only hits within the whole step (1) are
             // accepted and a wall beyond this step's reach is ignored.
-            float closestCollisionDepth = 1;
-            Vector2 normal = Vector2.Zero;
+            float closestDistance = 1;
+            Vector2 closestPoint = Vector2.Zero;
 
             for (int i = 0; i < walls.Count; i++)
             {
                 Line line = walls[i].Line;
                 float distance;
-                Vector2 n;
-                if (Calc.CircleVLineContinuous(this.ColCircle, line, this.velocity, out distance, out _, out n))
+                Vector2 point;
+                if (Calc.CircleVLineContinuous(this.ColCircle, line, this.velocity, out distance, out _, out point))
                 {
-                    if (distance < closestCollisionDepth)
+                    if (distance < closestDistance)
                     {
-                        closestCollisionDepth = distance;
-                        normal = n;
+                        closestDistance = distance;
+                        closestPoint = point;
                         colDetected = true;
                     }
                 }
@@ -176,12 +176,12 @@ namespace solleRen.Doom
             // The closest distance scales velocity to reach the contact point. The result is then
             // pushed SMALL_DISTANCE along the contact normal so the next sweep does not start
             // touching the same wall.
-            newPos = position + velocity * closestCollisionDepth;
-            colNormal = Vector2.Normalize((newPos - normal));
+            newPos = position + velocity * closestDistance;
+            colNormal = Vector2.Normalize(newPos - closestPoint);
             newPos = newPos + colNormal * SMALL_DISTANCE;
             // Remaining motion is projected onto the wall's tangent, so the enemy slides along the
             // wall instead of stopping dead.
-            newVelocity = Vector2.Dot(velocity * (1.0f - closestCollisionDepth), colNormal.PerpendicularRight) * colNormal.PerpendicularRight;
+            newVelocity = Vector2.Dot(velocity * (1.0f - closestDistance), colNormal.PerpendicularRight) * colNormal.PerpendicularRight;
             return false;
         }
     }

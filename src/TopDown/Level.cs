@@ -48,26 +48,26 @@ namespace solleRen.TopDown
                         int index = line.IndexOf(',');
                         // float.Parse and the ToString calls in Save both use the invariant culture,
                         // so the comma only separates the two numbers.
-                        float a = float.Parse(line.Substring(0, index), CultureInfo.InvariantCulture);
+                        float x = float.Parse(line.Substring(0, index), CultureInfo.InvariantCulture);
                         index++;
-                        float b = float.Parse(line.Substring(index), CultureInfo.InvariantCulture);
+                        float y = float.Parse(line.Substring(index), CultureInfo.InvariantCulture);
 
                         if (isEnemy)
                         {
-                            ePositions.Add(new Vector2(a, b));
+                            ePositions.Add(new Vector2(x, y));
                         }
                         else
                         {
                             if (isEditting)
                             {
-                                walls.Add(new Wall(temp, new Vector2(a, b)));
+                                walls.Add(new Wall(temp, new Vector2(x, y)));
                                 isEditting = false;
                                 temp = Vector2.Zero;
                             }
                             else
                             {
                                 isEditting = true;
-                                temp = new Vector2(a, b);
+                                temp = new Vector2(x, y);
                             }
                         }
                     }

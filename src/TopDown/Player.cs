@@ -224,20 +224,20 @@ namespace solleRen.TopDown
             // Distances are fractions of velocity: any hit beyond the whole step (1) is ignored,
             // since it cannot be reached this frame.
             float smallestCollision = 1;
-            Vector2 tempColNormal = Vector2.Zero;
+            Vector2 closestPoint = Vector2.Zero;
 
             for (int i = 0; i < walls.Count; i++)
             {
                 Line line = walls[i].Line;
                 float dist;
-                Vector2 normal;
+                Vector2 point;
 
-                if (Calc.CircleVLineContinuous(ColCircle, line, velocity, out dist, out _, out normal))
+                if (Calc.CircleVLineContinuous(ColCircle, line, velocity, out dist, out _, out point))
                 {
                     if (dist < smallestCollision)
                     {
                         smallestCollision = dist;
-                        tempColNormal = normal;
+                        closestPoint = point;
                         colFound = true;
                     }
                 }
@@ -255,7 +255,7 @@ namespace solleRen.TopDown
                 // Moves up to just before collision
                 newPos = position + velocity * smallestCollision;
                 // Moves small distance away from wall
-                colNormal = Vector2.Normalize(newPos - tempColNormal);
+                colNormal = Vector2.Normalize(newPos - closestPoint);
                 // Backing off by SMALL_DISTANCE keeps the circle from starting the next pass
                 // touching the same wall.
                 newPos += colNormal * SMALL_DISTANCE;
