@@ -103,9 +103,9 @@ namespace solleRen.TopDown
                     perpPoint = line.p1;
             }
 
-            Vector2 perp = Vector2.Normalize(position - perpPoint);
+            Vector2 normal = Vector2.Normalize(position - perpPoint);
             // Puts the center exactly one radius from the nearest point.
-            position = perpPoint + perp * radius;
+            position = perpPoint + normal * radius;
         }
 
         /// <summary>
